@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class ParticlesAutokill : MonoBehaviour
+{
+	private ParticleSystem ps;
+
+	void Start ()
+	{
+		this.ps = base.GetComponent<ParticleSystem>();	
+	}
+
+	void Update ()
+	{
+		// Destroys the whole GameObject once the system has no live particles.
+		if (!ps.IsAlive()) {
+			Destroy (this.gameObject);
+		}
+	}
+}
