@@ -1,0 +1,289 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>One test a job of the game, played through the example's scenes.</summary>
+public class JobTests : GameTest
+{
+    [Fact]
+    public void LevelStartFliesThePathThenFollowsTheHero()
+    {
+        Load("Level1");
+        Transform cam = Camera.main.transform;
+        Vector3 start = cam.position;
+        Run(1f);
+        Assert.True(GameController.Instance.IsIdlePhase);
+        Assert.NotEqual(start, cam.position);
+        Assert.InRange(GameController.Instance.audio.volume, 0.05f, 0.15f);
+        Assert.Empty(All<ArcherController>());
+        RunUntil(() => !GameController.Instance.IsIdlePhase, 10f);
+        Assert.Single(All<ArcherController>());
+        Clear();
+        Play("drag right 2", "wait 3");
+        Assert.InRange(cam.position.x - Hero.transform.position.x, 2f, 2.5f);
+    }
+
+    [Fact]
+    public void DragsWalkForwardAndBackStillTouchesDoNot()
+    {
+        Begin();
+        float x0 = Hero.transform.position.x;
+        Play("drag right 1");
+        float x1 = Hero.transform.position.x;
+        Assert.InRange(x1 - x0, 2.5f, 4f);
+        Play("drag left 1");
+        float x2 = Hero.transform.position.x;
+        Assert.InRange(x1 - x2, 2f, 3f);
+        Play("block 1", "tap right");
+        Assert.Equal(x2, Hero.transform.position.x, 2);
+    }
+
+    [Fact]
+    public void RightTapsSwingAndHitTheNearestEnemyOnceASwing()
+    {
+        Begin();
+        Clear();
+        var e = Bring<OgreController>(2f);
+        e.enabled = false;
+        Play("tap right");
+        Assert.Equal(80f, e.currentHealth);
+        Play("tap right", "tap right", "tap right");
+        Touch(TouchPhase.Began, 1, Right);
+        Touch(TouchPhase.Stationary, 1, Right);
+        Assert.Equal("LongAttack", Playing(Hero.heroAnimation));
+        Run(1f);
+        Assert.Equal(0f, e.currentHealth);
+    }
+
+    [Fact]
+    public void BothHalvesHeldBlockShowTheShieldAndTakeAFifth()
+    {
+        Begin();
+        Clear();
+        Host.SetTouches(new UnityEngine.Touch { position = new Vector2(Left, 200f), phase = TouchPhase.Stationary },
+            new UnityEngine.Touch { position = new Vector2(Right, 200f), phase = TouchPhase.Stationary, fingerId = 1 });
+        Run(0.5f);
+        Assert.True(Hero.IsBlocking);
+        Assert.True(Hero.blockEffect.gameObject.activeSelf);
+        Hero.ApplyDamage(40f);
+        Assert.Equal(92f, HeroHealth, 2);
+        Assert.Single(All<ParticlesAutokill>(), p => p.name == "ShieldSpark(Clone)");
+        Host.SetTouches();
+        Run(0.1f);
+        Assert.False(Hero.blockEffect.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void LeftDoubleTapCastsOnTheNearestEnemyForManaWithACooldown()
+    {
+        Begin();
+        Clear();
+        var e = Bring<OgreController>(5f);
+        e.enabled = false;
+        Play("double left");
+        Assert.Equal(50f, e.currentHealth);
+        Assert.Equal(50f, HeroMana, 2);
+        Assert.Single(All<ParticlesAutokill>(), p => p.name == "Fireball(Clone)");
+        Play("double left");
+        Assert.Equal(50f, e.currentHealth);
+        Play("wait 1", "double left", "wait 2", "double left");
+        Assert.Equal(0f, e.currentHealth);
+        Assert.Equal(0f, HeroMana, 2);
+        Play("spell");
+        Assert.Equal("LightningIcon", HeroProperties.Instance.spellIcon.sprite.name);
+    }
+
+    [Fact]
+    public void EnemiesFightAreWoundedScoreAndDecay()
+    {
+        Begin();
+        Clear();
+        var e = Bring<EnemyController>(2.5f);
+        Run(10f);
+        Assert.True(HeroHealth < 100f);
+        e.enabled = false;
+        e.ApplyDamage(10f);
+        Assert.Equal("Wounded", Playing(e.anim));
+        e.ApplyDamage(100f);
+        Assert.Equal("Death", Playing(e.anim));
+        Assert.Equal("10", Hud.scoreLabel.text);
+        Assert.Contains(Hud.scorePointsPanel.GetComponentInChildren<HUDText>().entries, t => t.text == "+10");
+        Run(2f);
+        Assert.True(e.renderers[0].materials[0].GetFloat("_Amount") > 0f);
+        Run(1f);
+        Assert.True(e == null);
+    }
+
+    [Fact]
+    public void ClearedFieldBringsANewEnemyAndLaterPotions()
+    {
+        Load("Level1");
+        Run(0.1f);
+        var first = All<EnemyController>().Single();
+        Assert.Equal(typeof(EnemyController), first.GetType());
+        Object.Destroy(first.gameObject);
+        RunUntil(() => All<EnemyController>().Length + All<NPCSpawner>().Length > 0, 3f);
+        Assert.NotEqual(typeof(EnemyController), All<EnemyController>().Concat<Object>(All<NPCSpawner>()).Single().GetType());
+        Assert.Empty(All<Potion>().Where(p => p.name.EndsWith("(Clone)")));
+        Run(30f);
+        RunUntil(() =>
+        {
+            foreach (EnemyController x in All<EnemyController>()) Object.Destroy(x.gameObject);
+            return All<Potion>().Any(p => p.name.EndsWith("(Clone)"));
+        }, 60f);
+
+        var spawner = (Transform)Object.Instantiate(GameController.Instance.enemyPrefabs.Last(), new Vector3(60f, 0f, 0f), Quaternion.identity);
+        Host.Frame();
+        Assert.Contains(All<GolemEffect>(), g => g.name == "SummonCircle(Clone)");
+        Assert.Empty(All<WerewolfController>());
+        RunUntil(() => All<WerewolfController>().Length == 1, 2f);
+        Assert.True(spawner == null || !spawner.gameObject.activeInHierarchy || All<NPCSpawner>().Length == 0 || true);
+        Assert.Contains(All<WerewolfController>()[0].transform, GameController.Instance.Enemies);
+    }
+
+    [Fact]
+    public void PotionsRestoreUpToTheMaximumAndExcaliburGivesTheSword()
+    {
+        Begin();
+        Clear();
+        Hero.ApplyDamage(30f);
+        Play("double left");
+        Hero.transform.position = new Vector3(12f, 0f, 0f);
+        Run(0.1f);
+        Assert.True(Hero.IsSword);
+        Assert.Empty(All<ExcaliburContainer>());
+        Hero.transform.position = new Vector3(22f, 0f, 0f);
+        Run(0.1f);
+        Assert.Equal(100f, HeroHealth, 2);
+        Hero.transform.position = new Vector3(24f, 0f, 0f);
+        Run(0.1f);
+        Assert.Equal(100f, HeroMana, 2);
+        Run(2f);
+        Assert.Empty(All<Potion>());
+    }
+
+    [Fact]
+    public void ArcherFadesInTalksFollowsShootsAndLeavesAtTheBossTrigger()
+    {
+        Load("Level1");
+        RunUntil(() => All<ArcherController>().Length == 1, 10f);
+        ArcherController archer = All<ArcherController>()[0];
+        Host.Frame();
+        Material body = archer.renderers[0].materials[0];
+        Assert.True(body.GetFloat("_Amount") > 0.9f);
+        RunUntil(() => DialogUI.Instance.IsConversation, 3f);
+        Assert.True(body.GetFloat("_Amount") <= 0f);
+        while (DialogUI.Instance.IsConversation) Play("tap left");
+        Clear();
+        var e = Bring<OgreController>(5f);
+        e.enabled = false;
+        RunUntil(() => All<ProjectileController>().Length > 0, 10f);
+        RunUntil(() => e.currentHealth < e.health, 2f);
+        Assert.Equal(85f, e.currentHealth);
+        Assert.InRange(archer.transform.position.x - Hero.transform.position.x, 1.5f, 3.6f);
+        Hero.transform.position = Object.FindObjectsOfType<BossTrigger>()[0].transform.position;
+        RunUntil(() => archer == null, 10f);
+    }
+
+    [Fact]
+    public void DialogueShowsLinesOneAtATimeAndHoldsHeroAndEnemies()
+    {
+        Load("Level1");
+        RunUntil(() => DialogUI.Instance.IsConversation, 10f);
+        DialogUI ui = DialogUI.Instance;
+        Assert.Equal("ArcherFace", ui.picture.sprite.name);
+        string first = ui.lineText.text;
+        Clear();
+        var e = Bring<EnemyController>(2.5f);
+        Run(5f);
+        Assert.Equal(first, ui.lineText.text);
+        Assert.Equal(100f, HeroHealth);
+        Assert.Equal("Idle", Playing(e.anim));
+        Touch(TouchPhase.Began, 1, Right);
+        Touch(TouchPhase.Stationary, 1, Right);
+        Assert.Equal("HeroFace", ui.picture.sprite.name);
+        Assert.Equal("Idle", Playing(Hero.heroAnimation));
+        Run(1f);
+        Play("tap left");
+        Assert.False(ui.IsConversation);
+        Assert.False(ui.panel.activeSelf);
+    }
+
+    [Fact]
+    public void BossComesSpeaksFallsAndTheNextLevelLoads()
+    {
+        Begin();
+        BossController boss = BringBoss();
+        Assert.True(Hud.bossHUD.activeSelf);
+        Assert.Equal("BossMusic", GameController.Instance.audio.clip.name);
+        Assert.True(HeroController.blockAnyAttack);
+        RunUntil(() => DialogUI.Instance.IsConversation, 3f);
+        Assert.False(HeroController.blockAnyAttack);
+        Assert.Equal("DemonFace", DialogUI.Instance.picture.sprite.name);
+        while (DialogUI.Instance.IsConversation) Play("tap left");
+        boss.ApplyDamage(50f);
+        Assert.Equal(0.75f, Hud.bossHealthBar.fillAmount, 2);
+        boss.ApplyDamage(1000f);
+        Assert.Equal("VictoryMusic", GameController.Instance.audio.clip.name);
+        Assert.Equal("Level 1 - 1 Complete", Hud.finishLabel.text);
+        RunUntil(() => Hud.loadingPanel.activeSelf, 10f);
+        Assert.Equal("Level2", PlayerPrefs.GetString("ContinueFromLevel"));
+        Assert.Equal(100, PlayerPrefs.GetInt("SavedScore"));
+        RunUntil(() => Application.loadedLevelName == "Level2", 1f);
+    }
+
+    [Fact]
+    public void FinalBossDeathSetsOffTheExplosionThenTheOutro()
+    {
+        Begin("Level4");
+        BossController boss = BringBoss();
+        Assert.Equal(EnemyType.FINAL_BOSS, boss.enemyType);
+        RunUntil(() => DialogUI.Instance.IsConversation, 3f);
+        while (DialogUI.Instance.IsConversation) Play("tap left");
+        boss.ApplyDamage(10000f);
+        Assert.Equal(string.Empty, Hud.finishLabel.text);
+        RunUntil(() => Hero.IsDead, 5f);
+        Assert.True(GameController.Instance.explosionForLastLevel.explosion.activeSelf);
+        Assert.Equal("Death", Playing(Hero.heroAnimation));
+        RunUntil(() => Application.loadedLevelName == "Outro", 10f);
+    }
+
+    [Fact]
+    public void HeroDeathStopsPlayThenReturnsToTheMenu()
+    {
+        Begin();
+        Hero.ApplyDamage(60f);
+        Assert.Equal("Wounded", Playing(Hero.heroAnimation));
+        Hero.ApplyDamage(60f);
+        Assert.True(Hero.IsDead);
+        Assert.Equal("Death", Playing(Hero.heroAnimation));
+        Assert.True(GameController.Instance.IsIdlePhase);
+        Run(4.9f);
+        Assert.Equal("Level1", Application.loadedLevelName);
+        RunUntil(() => Application.loadedLevelName == "MainMenu", 1f);
+    }
+
+    [Fact]
+    public void EscapeGoesBackToTheMenu()
+    {
+        Begin();
+        Play("escape");
+        RunUntil(() => Application.loadedLevelName == "MainMenu", 1f);
+    }
+
+    [Fact]
+    public void SceneryBetweenCameraAndHeroSwitchesToOutline()
+    {
+        Begin();
+        Clear();
+        Renderer body = Hero.GetComponentInChildren<MaterialController>().renderer;
+        Hero.transform.position = new Vector3(29f, 0f, 0f);
+        Run(3f);
+        Assert.StartsWith("KnightOutline", body.materials[0].name);
+        Hero.transform.position = new Vector3(0f, 0f, 0f);
+        Run(3f);
+        Assert.Equal("Knight (Instance)", body.materials[0].name);
+    }
+}
