@@ -242,7 +242,7 @@ public static class Scenes
         Audio(arrow, "ArrowHit");
         arrow.AddComponent<TrailRenderer_Base>();
         var glow = Obj("Glow", arrow.transform);
-        glow.AddComponent<ParticleSystem>().loop = true;
+        glow.AddComponent<ParticleSystem>();
         glow.AddComponent<Renderer>();
         a.projectile = Prefab(arrow);
         return Prefab(go);

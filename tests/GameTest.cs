@@ -22,13 +22,14 @@ public abstract class GameTest
         Host.LoadScene(scene);
     }
 
-    /// <summary>The level loaded, its fly-in over and the archer's talk tapped through.</summary>
+    /// <summary>The level loaded, its fly-in over, the archer's talk tapped through and the archer gone.</summary>
     protected static void Begin(string level = "Level1", int seed = 7)
     {
         Load(level, seed);
         RunUntil(() => !GameController.Instance.IsIdlePhase, 10f);
         RunUntil(() => DialogUI.Instance.IsConversation, 5f);
         while (DialogUI.Instance.IsConversation) Play("tap left");
+        UnityEngine.Object.Destroy(All<ArcherController>()[0].gameObject);
     }
 
     protected static void Play(params string[] commands)
@@ -94,6 +95,7 @@ public abstract class GameTest
             GameController.Instance.Enemies.RemoveAll(t => t == null);
             return boss() != null;
         }, 10f);
+        Host.Frame();
         return boss();
     }
 

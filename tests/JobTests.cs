@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -105,9 +106,9 @@ public class JobTests : GameTest
         Assert.True(HeroHealth < 100f);
         e.enabled = false;
         e.ApplyDamage(10f);
-        Assert.Equal("Wounded", Playing(e.anim));
+        Assert.True(e.anim.IsPlaying("Wounded"));
         e.ApplyDamage(100f);
-        Assert.Equal("Death", Playing(e.anim));
+        Assert.True(e.anim.IsPlaying("Death"));
         Assert.Equal("10", Hud.scoreLabel.text);
         Assert.Contains(Hud.scorePointsPanel.GetComponentInChildren<HUDText>().entries, t => t.text == "+10");
         Run(2f);
@@ -124,9 +125,10 @@ public class JobTests : GameTest
         var first = All<EnemyController>().Single();
         Assert.Equal(typeof(EnemyController), first.GetType());
         Object.Destroy(first.gameObject);
+        Host.Frame();
         RunUntil(() => All<EnemyController>().Length + All<NPCSpawner>().Length > 0, 3f);
         Assert.NotEqual(typeof(EnemyController), All<EnemyController>().Concat<Object>(All<NPCSpawner>()).Single().GetType());
-        Assert.Empty(All<Potion>().Where(p => p.name.EndsWith("(Clone)")));
+        Assert.DoesNotContain(All<Potion>(), p => p.name.EndsWith("(Clone)"));
         Run(30f);
         RunUntil(() =>
         {
@@ -207,6 +209,8 @@ public class JobTests : GameTest
         Assert.Equal("Idle", Playing(Hero.heroAnimation));
         Run(1f);
         Play("tap left");
+        Assert.True(ui.IsConversation);
+        Play("tap left");
         Assert.False(ui.IsConversation);
         Assert.False(ui.panel.activeSelf);
     }
@@ -285,5 +289,126 @@ public class JobTests : GameTest
         Hero.transform.position = new Vector3(0f, 0f, 0f);
         Run(3f);
         Assert.Equal("Knight (Instance)", body.materials[0].name);
+    }
+
+    [Fact]
+    public void EffectsRemoveThemselvesSpinAndFollowTheFxVolume()
+    {
+        Begin();
+        Clear();
+        StateKeeper.Instance.FXVolume = 0.5f;
+        Hero.RestoreHealth(10f);
+        destroyThisTimed aura = All<destroyThisTimed>().Single(d => d.name == "HealAura(Clone)");
+        Host.Frame();
+        Assert.Equal(2f, aura.anim["HealAura"].speed);
+        var ogre = Bring<OgreController>(5f);
+        ogre.enabled = false;
+        Play("double left");
+        ParticlesAutokill fireball = All<ParticlesAutokill>().Single(p => p.name == "Fireball(Clone)");
+        Assert.Equal(0.5f, fireball.audio.volume);
+        Run(1f);
+        Assert.True(aura == null);
+        Assert.True(fireball == null);
+
+        Bring<GolemController>(4f).ApplyDamage(1000f);
+        GolemEffect rubble = All<GolemEffect>().Single();
+        Material stone = rubble.GetComponentInChildren<Renderer>().materials[0];
+        Run(2.5f);
+        Assert.True(stone.GetFloat("_Amount") > 0f);
+        Run(1f);
+        Assert.True(rubble == null);
+
+        Transform sword = All<ExcaliburContainer>().Single().swordObject;
+        float swordBefore = sword.eulerAngles.y;
+        Host.SetTouches(new UnityEngine.Touch { position = new Vector2(Left, 200f), phase = TouchPhase.Stationary },
+            new UnityEngine.Touch { position = new Vector2(Right, 200f), phase = TouchPhase.Stationary, fingerId = 1 });
+        Run(0.1f);
+        float shield = Hero.blockEffect.eulerAngles.z;
+        Run(0.5f);
+        Assert.Equal(10f, Hero.blockEffect.eulerAngles.z - shield, 0);
+        Assert.Equal(60f, Mathf.Repeat(sword.eulerAngles.y - swordBefore, 360f), 0);
+    }
+
+    [Fact]
+    public void VillagerWalksItsForwardPathAfterItsPauseThenTheBackPath()
+    {
+        Load("Level1");
+        Transform villager = All<NPCController>().Single(n => n.GetType() == typeof(NPCController)).transform;
+        Run(2.9f);
+        Assert.Equal(-5f, villager.position.x, 1);
+        Run(2f);
+        Assert.InRange(villager.position.x, 5f, 25f);
+        Assert.True(villager.forward.x > 0.9f);
+        RunUntil(() => villager.position.x >= 29.99f, 3f);
+        Run(2.5f);
+        Assert.Equal(30f, villager.position.x, 1);
+        Run(2f);
+        Assert.InRange(villager.position.x, 5f, 25f);
+        Assert.True(villager.forward.x < -0.9f);
+    }
+
+    [Fact]
+    public void AdditiveLoadKeepsOnlyPersistentObjectsAndAddsTheScene()
+    {
+        Load("Level1");
+        Run(0.1f);
+        GameHelper helper = GameHelper.Instance;
+        StateKeeper keeper = StateKeeper.Instance;
+        helper.AdditiveSceneLoad("Intro");
+        Host.Frame();
+        Assert.True(Hero == null);
+        Assert.Empty(All<GameController>());
+        Assert.True(helper && keeper);
+        RunUntil(() => All<PlayVideo>().Length == 1, 1f);
+        Assert.Equal("Level1", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void IntroShowsTheFramesInTurnOverTheSoundAndATouchSkips()
+    {
+        Load("Intro");
+        GUITexture video = All<GUITexture>().Single();
+        Run(0.5f);
+        Assert.True(video.texture == null);
+        Run(1f);
+        Assert.Equal("frame00", video.texture.name);
+        Assert.True(video.audio.isPlaying);
+        Run(1f);
+        Assert.Equal("frame01", video.texture.name);
+        Host.SetTouches(new UnityEngine.Touch { phase = TouchPhase.Began });
+        Run(1f);
+        Host.SetTouches();
+        Assert.Equal("frame02", video.texture.name);
+        Assert.False(video.audio.isPlaying);
+        Run(3f);
+        Assert.Equal("frame02", video.texture.name);
+    }
+
+    [Fact]
+    public void OutroFadesInAlternatesPicturesThenSlidesTextsThenTheMenu()
+    {
+        Load("Outro");
+        AudioSource music = All<SlideshowMusic>().Single().slideshowMusic;
+        Run(0.4f);
+        Assert.False(music.isPlaying);
+        Run(0.2f);
+        Assert.True(music.isPlaying);
+        Image black = All<OutroBlackScreen>().Single().GetComponent<Image>();
+        Run(2f);
+        Assert.Equal(0f, black.canvasRenderer.GetAlpha(), 2);
+        Outro front = OutroFront.instance, back = OutroBack.instance;
+        Text slide = All<OutroTextSlideshow>().Single().GetComponentInChildren<Text>();
+        var shown = new List<string>();
+        RunUntil(() =>
+        {
+            Outro top = front.GetComponentInParent<Canvas>().sortingOrder > back.GetComponentInParent<Canvas>().sortingOrder ? front : back;
+            if (shown.LastOrDefault() != top.text.text) shown.Add(top.text.text);
+            return slide.text == "THE END";
+        }, 40f);
+        Assert.Equal(front.slides.Select(s => s.text).Zip(back.slides.Select(s => s.text)).SelectMany(p => new[] { p.First, p.Second }), shown.Take(4));
+        Run(1f);
+        Assert.Equal(1f, slide.canvasRenderer.GetAlpha(), 2);
+        RunUntil(() => slide.text == "Thank you for playing", 6f);
+        RunUntil(() => Application.loadedLevelName == "MainMenu", 6f);
     }
 }
