@@ -66,6 +66,7 @@ public abstract class GameTest
     {
         GameController gc = GameController.Instance;
         Transform prefab = gc.enemyPrefabs.Concat(new[] { gc.bossPrefab })
+            .Select(p => p.GetComponent<NPCSpawner>() ? p.GetComponent<NPCSpawner>().npcToSpawn : p)
             .First(p => p.GetComponent<EnemyController>() != null && p.GetComponent<EnemyController>().GetType() == typeof(T));
         var t = (Transform)UnityEngine.Object.Instantiate(prefab, Hero.transform.position + new Vector3(dx, 0f, 0f), Quaternion.Euler(0f, 270f, 0f));
         gc.Enemies.Add(t);
