@@ -22,7 +22,7 @@ public abstract class GameTest
         Host.LoadScene(scene);
     }
 
-    /// <summary>The level loaded, its fly-in over, the archer's talk tapped through and the archer gone.</summary>
+    /// <summary>The level loaded, its fly-in over, the archer's talk tapped through, archer and enemies gone.</summary>
     protected static void Begin(string level = "Level1", int seed = 7)
     {
         Load(level, seed);
@@ -30,6 +30,7 @@ public abstract class GameTest
         RunUntil(() => DialogUI.Instance.IsConversation, 5f);
         while (DialogUI.Instance.IsConversation) Play("tap left");
         UnityEngine.Object.Destroy(All<ArcherController>()[0].gameObject);
+        Clear();
     }
 
     protected static void Play(params string[] commands)
@@ -98,6 +99,14 @@ public abstract class GameTest
         }, 10f);
         Host.Frame();
         return boss();
+    }
+
+    /// <summary>An enemy brought dx ahead that takes hits but does not act.</summary>
+    protected static T Dummy<T>(float dx) where T : EnemyController
+    {
+        T e = Bring<T>(dx);
+        e.enabled = false;
+        return e;
     }
 
     protected static string Playing(Animation anim)

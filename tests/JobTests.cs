@@ -45,9 +45,7 @@ public class JobTests : GameTest
     public void RightTapsSwingAndHitTheNearestEnemyOnceASwing()
     {
         Begin();
-        Clear();
-        var e = Bring<OgreController>(2f);
-        e.enabled = false;
+        var e = Dummy<OgreController>(2f);
         Play("tap right");
         Assert.Equal(80f, e.currentHealth);
         Play("tap right", "tap right", "tap right");
@@ -62,7 +60,6 @@ public class JobTests : GameTest
     public void BothHalvesHeldBlockShowTheShieldAndTakeAFifth()
     {
         Begin();
-        Clear();
         Host.SetTouches(new UnityEngine.Touch { position = new Vector2(Left, 200f), phase = TouchPhase.Stationary },
             new UnityEngine.Touch { position = new Vector2(Right, 200f), phase = TouchPhase.Stationary, fingerId = 1 });
         Run(0.5f);
@@ -80,9 +77,7 @@ public class JobTests : GameTest
     public void LeftDoubleTapCastsOnTheNearestEnemyForManaWithACooldown()
     {
         Begin();
-        Clear();
-        var e = Bring<OgreController>(5f);
-        e.enabled = false;
+        var e = Dummy<OgreController>(5f);
         Play("double left");
         Assert.Equal(50f, e.currentHealth);
         Assert.Equal(50f, HeroMana, 2);
@@ -100,7 +95,6 @@ public class JobTests : GameTest
     public void EnemiesFightAreWoundedScoreAndDecay()
     {
         Begin();
-        Clear();
         var e = Bring<EnemyController>(2.5f);
         Run(10f);
         Assert.True(HeroHealth < 100f);
@@ -149,7 +143,6 @@ public class JobTests : GameTest
     public void PotionsRestoreUpToTheMaximumAndExcaliburGivesTheSword()
     {
         Begin();
-        Clear();
         Hero.ApplyDamage(30f);
         Play("double left");
         Hero.transform.position = new Vector3(12f, 0f, 0f);
@@ -179,8 +172,7 @@ public class JobTests : GameTest
         Assert.True(body.GetFloat("_Amount") <= 0f);
         while (DialogUI.Instance.IsConversation) Play("tap left");
         Clear();
-        var e = Bring<OgreController>(5f);
-        e.enabled = false;
+        var e = Dummy<OgreController>(5f);
         RunUntil(() => All<ProjectileController>().Length > 0, 10f);
         RunUntil(() => e.currentHealth < e.health, 2f);
         Assert.Equal(85f, e.currentHealth);
@@ -281,7 +273,6 @@ public class JobTests : GameTest
     public void SceneryBetweenCameraAndHeroSwitchesToOutline()
     {
         Begin();
-        Clear();
         Renderer body = Hero.GetComponentInChildren<MaterialController>().renderer;
         Hero.transform.position = new Vector3(29f, 0f, 0f);
         Run(3f);
@@ -295,14 +286,12 @@ public class JobTests : GameTest
     public void EffectsRemoveThemselvesSpinAndFollowTheFxVolume()
     {
         Begin();
-        Clear();
         StateKeeper.Instance.FXVolume = 0.5f;
         Hero.RestoreHealth(10f);
         destroyThisTimed aura = All<destroyThisTimed>().Single(d => d.name == "HealAura(Clone)");
         Host.Frame();
         Assert.Equal(2f, aura.anim["HealAura"].speed);
-        var ogre = Bring<OgreController>(5f);
-        ogre.enabled = false;
+        var ogre = Dummy<OgreController>(5f);
         Play("double left");
         ParticlesAutokill fireball = All<ParticlesAutokill>().Single(p => p.name == "Fireball(Clone)");
         Assert.Equal(0.5f, fireball.audio.volume);

@@ -11,7 +11,6 @@ public class HeroRuleTests : GameTest
     public void TouchesOverTheHeroPanelAreNotTheHeros()
     {
         Begin();
-        Clear();
         float x = Hero.transform.position.x;
         foreach (float y in new[] { 700f, 500f })
         {
@@ -29,9 +28,7 @@ public class HeroRuleTests : GameTest
     public void SpellNeedsATargetWithinItsReach()
     {
         Begin();
-        Clear();
-        var e = Bring<OgreController>(8f);
-        e.enabled = false;
+        var e = Dummy<OgreController>(8f);
         Play("double left");
         Assert.Equal(100f, e.currentHealth);
         Assert.Equal(100f, HeroMana, 2);
@@ -44,9 +41,7 @@ public class HeroRuleTests : GameTest
     public void SwingMissesAnEnemyOutOfReach()
     {
         Begin();
-        Clear();
-        var e = Bring<OgreController>(3.2f);
-        e.enabled = false;
+        var e = Dummy<OgreController>(3.2f);
         Play("tap right");
         Assert.Equal(100f, e.currentHealth);
     }
@@ -55,7 +50,6 @@ public class HeroRuleTests : GameTest
     public void HitsInterruptNeitherASwingNorABlock()
     {
         Begin();
-        Clear();
         Touch(TouchPhase.Began, 1, Right);
         Touch(TouchPhase.Stationary, 1, Right);
         Hero.ApplyDamage(10f);
@@ -92,9 +86,7 @@ public class EnemyRuleTests : GameTest
     public void TheRollChoosesTheAction(float atLeast, float below, string clip)
     {
         Begin();
-        Clear();
-        var ogre = Bring<OgreController>(3.5f);
-        ogre.enabled = false;
+        var ogre = Dummy<OgreController>(3.5f);
         Run(2f);
         Roll(ogre, below, atLeast);
         Host.Frame();
@@ -105,7 +97,6 @@ public class EnemyRuleTests : GameTest
     public void BlockingEnemiesTakeAFifthAndSomeNeverBlock()
     {
         Begin();
-        Clear();
         var skeleton = Bring<EnemyController>(2f);
         var knight = Bring<DarkKnightController>(2f);
         var troll = Bring<TrollController>(2f);
@@ -129,7 +120,6 @@ public class EnemyRuleTests : GameTest
     public void SpecialsBlockJumpAndSpin()
     {
         Begin();
-        Clear();
         var ogre = Bring<OgreController>(2f);
         var dragonide = Bring<DragonideController>(2f);
         foreach (var e in new EnemyController[] { ogre, dragonide })
@@ -142,8 +132,7 @@ public class EnemyRuleTests : GameTest
         Assert.Equal(96f, ogre.currentHealth);
         Assert.True(dragonide.anim.IsPlaying("Special"));
         Assert.True(dragonide.weaponTriggers.All(c => c.enabled));
-        var demon = Bring<DemonController>(3.5f);
-        demon.enabled = false;
+        var demon = Dummy<DemonController>(3.5f);
         demon.StartCoroutine("MoveBack");
         Host.Frame();
         Assert.True(demon.anim.IsPlaying("MoveForward"));
@@ -153,7 +142,6 @@ public class EnemyRuleTests : GameTest
     public void GolemCrumblesAtOnceAndScores()
     {
         Begin();
-        Clear();
         var golem = Bring<GolemController>(4f);
         golem.ApplyDamage(1000f);
         Assert.Equal(golem.enemyRewardScore.ToString(), Hud.scoreLabel.text);
@@ -169,7 +157,6 @@ public class EnemyRuleTests : GameTest
     public void WerewolfFadesInOverTwoSeconds()
     {
         Begin();
-        Clear();
         var wolf = Bring<WerewolfController>(6f);
         Material skin = wolf.renderers[0].materials[0];
         Run(1f);
@@ -180,9 +167,7 @@ public class EnemyRuleTests : GameTest
     public void GhostQuakesHurtByTheHerosDistance()
     {
         Begin("Level4");
-        Clear();
-        var ghost = Bring<GhostController>(6f);
-        ghost.enabled = false;
+        var ghost = Dummy<GhostController>(6f);
         foreach (float dx in new[] { 6f, 3f, 0.5f })
         {
             ghost.transform.position = Hero.transform.position + new Vector3(dx, 0f, 0f);
