@@ -271,7 +271,7 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -280,11 +280,8 @@ namespace UnityEngine
             foreach (var pair in map.ToArray())
                 if (pair.Key is Component && !(pair.Key is Transform) || pair.Key is RectTransform)
                     CopyFields(pair.Key, pair.Value, map);
-            if (position.HasValue)
-            {
-                copy.transform.position = position.Value;
-                copy.transform.rotation = rotation.Value;
-            }
+            copy.transform.position = position;
+            copy.transform.rotation = rotation;
             Activate(copy);
             return map[original];
         }

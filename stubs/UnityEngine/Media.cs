@@ -43,8 +43,6 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
 
-        public bool isPlaying { get { return states.Any(s => s.enabled); } }
-
         public bool IsPlaying(string name)
         {
             AnimationState s = this[name];

@@ -147,7 +147,6 @@ namespace UnityEngine
 
         internal static void Reload() { values = null; }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteAll() { Values.Clear(); }
         public static void Save() { File.WriteAllLines(FileName, Values.Select(kv => kv.Key + "\t" + kv.Value)); }
 

@@ -74,9 +74,6 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Collider collider;
-        public float distance;
-
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics
@@ -97,7 +94,6 @@ namespace UnityEngine
                 best = t;
                 hitInfo.point = start + d * t;
                 hitInfo.collider = c;
-                hitInfo.distance = d.magnitude * t;
             }
             return hitInfo.collider != null;
         }
