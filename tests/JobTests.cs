@@ -176,6 +176,7 @@ public class JobTests : GameTest
         RunUntil(() => All<ProjectileController>().Length > 0, 10f);
         RunUntil(() => e.currentHealth < e.health, 2f);
         Assert.Equal(85f, e.currentHealth);
+        Assert.False(All<ProjectileController>()[0].GetComponent<PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base>().Emit);
         Assert.InRange(archer.transform.position.x - Hero.transform.position.x, 1.5f, 3.6f);
         Hero.transform.position = Object.FindObjectsOfType<BossTrigger>()[0].transform.position;
         RunUntil(() => archer == null, 10f);
