@@ -1,5 +1,5 @@
 // Stand-in for NGUI, the UI library the game was built with: NGUIMath.CalculateRelativeWidgetBounds
-// (over the RectTransform rectangles) and HUDText, the rising, fading texts.
+// (over the RectTransform rectangles) and HUDText, the fading texts.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,19 +35,16 @@ public class HUDText : MonoBehaviour
 	{
 		public string text;
 		public float alpha = 1f;
-		// How far it has risen from where it showed.
-		public Vector3 offset;
-		public float stayDuration;
-		public float age;
+		internal float stayDuration;
+		internal float age;
 	}
 
 	private const float FadeTime = 1f;
-	private const float RiseHeight = 50f;
 
 	// What shows now, oldest first.
 	public List<Entry> entries = new List<Entry> ();
 
-	// Shows text for stayDuration seconds, then it rises and fades out over a second.
+	// Shows text for stayDuration seconds, then it fades out over a second.
 	public void Add (object text, Color color, float stayDuration)
 	{
 		Entry entry = new Entry ();
@@ -66,7 +63,6 @@ public class HUDText : MonoBehaviour
 				entries.RemoveAt (i);
 			} else if (fading > 0f) {
 				entry.alpha = 1f - fading;
-				entry.offset = new Vector3 (0f, RiseHeight * fading, 0f);
 			}
 		}
 	}

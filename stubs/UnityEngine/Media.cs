@@ -120,7 +120,7 @@ namespace UnityEngine
 
         public Material() { }
 
-        public Material(Material source)
+        internal Material(Material source)
         {
             name = source.name;
             foreach (var kv in source.floats) floats[kv.Key] = kv.Value;
@@ -164,33 +164,29 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float duration = 5f;
-        public bool loop;
         double startTime;
 
         internal override void Activated() { startTime = Engine.time; }
 
-        /// <summary>Alive while it loops, or until its duration has passed since it became active.</summary>
-        public bool IsAlive() { return loop || Engine.time - startTime < duration - 1e-6; }
+        /// <summary>Alive until its duration has passed since it became active.</summary>
+        public bool IsAlive() { return Engine.time - startTime < duration - 1e-6; }
     }
 
-    public class Texture : Object
-    {
-        public int width, height;
-    }
+    public class Texture : Object { }
 
+    /// <summary>No pixels: a named asset.</summary>
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public class Sprite : Object
     {
         public Rect rect;
-        public Texture2D texture;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
+            return new Sprite { rect = rect, name = texture.name };
         }
     }
 

@@ -89,8 +89,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-        public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
+        internal static void LogError(object message) { Console.WriteLine("Error: " + message); }
+        internal static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
     }
 
     public static class Resources
@@ -109,20 +109,13 @@ namespace UnityEngine
                 {
                     Texture2D tex;
                     if (!loaded.TryGetValue(file, out tex))
-                    {
-                        byte[] head = File.ReadAllBytes(file).Take(24).ToArray();
-                        bool png = head.Length == 24 && head[1] == 'P' && head[2] == 'N' && head[3] == 'G';
-                        tex = new Texture2D(png ? BigEndian(head, 16) : 0, png ? BigEndian(head, 20) : 0) { name = Path.GetFileNameWithoutExtension(file) };
-                        loaded[file] = tex;
-                    }
+                        loaded[file] = tex = new Texture2D(0, 0) { name = Path.GetFileNameWithoutExtension(file) };
                     found.Add(tex);
                 }
             Array result = Array.CreateInstance(systemTypeInstance, found.Count);
             for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
             return (Object[])result;
         }
-
-        static int BigEndian(byte[] b, int at) { return b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]; }
 
         public static T[] LoadAll<T>(string path) where T : Object { return (T[])LoadAll(path, typeof(T)); }
     }
