@@ -47,6 +47,19 @@ public class HeroRuleTests : GameTest
     }
 
     [Fact]
+    public void HeroStopsAtALiveEnemyAndWalksPastADeadOne()
+    {
+        Begin();
+        var e = Dummy<EnemyController>(3f);
+        float x = e.transform.position.x;
+        Play("drag right 1");
+        Assert.InRange(x - Hero.transform.position.x, 0.9f, 1.2f);
+        e.ApplyDamage(1000f);
+        Play("drag right 1");
+        Assert.True(Hero.transform.position.x > x + 1f);
+    }
+
+    [Fact]
     public void HitsInterruptNeitherASwingNorABlock()
     {
         Begin();

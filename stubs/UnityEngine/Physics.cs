@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics (UnityEngine), plain: colliders are boxes around their objects,
-// Linecast crosses those boxes, a CharacterController walks on the ground plane y = 0, and the
-// engine sends trigger and particle contacts (Engine.Contacts). Also LayerMask and Camera.
+// Linecast crosses those boxes, a CharacterController walks on the ground plane y = 0 and stops at
+// the solid colliders of other objects, and the engine sends trigger and particle contacts
+// (Engine.Contacts). Also LayerMask and Camera.
 using System;
 using System.Collections.Generic;
 
@@ -59,14 +60,38 @@ namespace UnityEngine
 
         public bool isGrounded { get { return grounded; } }
 
-        /// <summary>Moves by motion; the ground (y = 0) stops the fall.</summary>
+        /// <summary>Moves by motion; the solid colliders of other objects stop the walk, the ground (y = 0) the fall.</summary>
         public void Move(Vector3 motion)
         {
             if (!enabled) return;
-            transform.position += motion;
+            Walk(new Vector3(motion.x, 0, 0));
+            Walk(new Vector3(0, 0, motion.z));
+            transform.position += new Vector3(0, motion.y, 0);
             float bottom = bounds.min.y;
             grounded = bottom <= 1e-4f;
             if (bottom < 0) transform.position += new Vector3(0, -bottom, 0);
+        }
+
+        /// <summary>One step along an axis; a live solid collider of another object that the step enters stops it where the two touch.</summary>
+        void Walk(Vector3 step)
+        {
+            Bounds from = bounds;
+            transform.position += step;
+            Vector3 u = step.normalized;
+            foreach (Collider c in Engine.LiveColliders())
+            {
+                if (c.isTrigger || c.transform.root == transform.root || Overlap(from, c.bounds) || !Overlap(bounds, c.bounds)) continue;
+                Bounds to = bounds, other = c.bounds;
+                transform.position -= u * (Math.Abs(Vector3.Dot(to.extents + other.extents, u)) - Vector3.Dot(other.center - to.center, u));
+            }
+        }
+
+        /// <summary>Whether two boxes overlap by more than a touch.</summary>
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            const float skin = 1e-3f;
+            Vector3 a0 = a.min, a1 = a.max, b0 = b.min, b1 = b.max;
+            return a0.x < b1.x - skin && a1.x > b0.x + skin && a0.y < b1.y - skin && a1.y > b0.y + skin && a0.z < b1.z - skin && a1.z > b0.z + skin;
         }
     }
 

@@ -53,7 +53,10 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
+        float fill = 1f;
+
+        /// <summary>How much of the image shows, kept within 0 and 1.</summary>
+        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
 
         /// <summary>Sizes the rectangle to the sprite's pixels.</summary>
         public void SetNativeSize()
