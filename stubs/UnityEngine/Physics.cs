@@ -87,12 +87,7 @@ namespace UnityEngine
         }
 
         /// <summary>Whether two boxes overlap by more than a touch.</summary>
-        static bool Overlap(Bounds a, Bounds b)
-        {
-            const float skin = 1e-3f;
-            Vector3 a0 = a.min, a1 = a.max, b0 = b.min, b1 = b.max;
-            return a0.x < b1.x - skin && a1.x > b0.x + skin && a0.y < b1.y - skin && a1.y > b0.y + skin && a0.z < b1.z - skin && a1.z > b0.z + skin;
-        }
+        static bool Overlap(Bounds a, Bounds b) { return new Bounds(a.center, a.size - Vector3.one * 2e-3f).Intersects(b); }
     }
 
     public struct RaycastHit
