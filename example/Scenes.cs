@@ -375,6 +375,7 @@ public static class Scenes
         var canvas = new GameObject(name + "Canvas", typeof(Canvas));
         var image = Ui<Image>(name, canvas.transform);
         image.sprite = slides[0].sprite;
+        image.rectTransform.anchorMin = image.rectTransform.anchorMax = new Vector2(0f, 0.5f);
         var layer = image.gameObject.AddComponent<T>();
         layer.slides = slides;
         layer.startDelay = startDelay;

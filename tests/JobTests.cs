@@ -19,6 +19,8 @@ public class JobTests : GameTest
         Assert.NotEqual(start, cam.position);
         Assert.InRange(GameController.Instance.audio.volume, 0.05f, 0.15f);
         Assert.Empty(All<ArcherController>());
+        Assert.Empty(All<EnemyController>());
+        Assert.Empty(All<NPCSpawner>());
         RunUntil(() => !GameController.Instance.IsIdlePhase, 10f);
         Assert.Single(All<ArcherController>());
         Clear();
@@ -115,6 +117,8 @@ public class JobTests : GameTest
     public void ClearedFieldBringsANewEnemyAndLaterPotions()
     {
         Load("Level1");
+        Host.Frame();
+        RunUntil(() => !GameController.Instance.IsIdlePhase, 10f);
         Run(0.1f);
         var first = All<EnemyController>().Single();
         Assert.Equal(typeof(EnemyController), first.GetType());

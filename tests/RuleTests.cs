@@ -265,4 +265,19 @@ public class ProgressRuleTests : GameTest
         Play("escape");
         RunUntil(() => Application.loadedLevelName == "MainMenu", 1f);
     }
+
+    [Fact]
+    public void APanSlideAfterAScaleSlideIsFittedAsAPanAgain()
+    {
+        Load("Outro");
+        Outro front = OutroFront.instance, back = OutroBack.instance;
+        var pan = new SlideController { sprite = back.slides[0].sprite, text = "Home", spriteTweenTime = 4f };
+        front.slides = front.slides.Append(pan).ToArray();
+        back.slides = back.slides.Append(pan).ToArray();
+        RunUntil(() => back.text.text == "Home", 40f);
+        RectTransform picture = back.GetComponent<RectTransform>();
+        Assert.Equal(Vector3.one, picture.localScale);
+        Assert.Equal(0f, picture.anchorMin.x);
+        Assert.Equal(2160f, picture.sizeDelta.x, 1);
+    }
 }

@@ -158,7 +158,7 @@ public class GameController : MonoBehaviour
 	private IEnumerator MakeNewEnemy ()
 	{
 		while (true) {
-			if (IsIdlePhase)
+			while (IsIdlePhase)
 				yield return null;
 
 			// A new wave spawns only when no enemy and no spawner is left. This is checked every 2

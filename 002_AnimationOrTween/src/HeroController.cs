@@ -358,12 +358,11 @@ public class HeroController : MonoBehaviour
         // Z is zeroed so the hero stays on the side-scrolling plane; gravity is applied per frame.
         var moveDirection = transform.forward * goSpeed;
 
-        var moveY = Physics.gravity.y * Time.deltaTime;
+        var moveY = Physics.gravity.y;
 
         moveDirection.y = moveY;
         moveDirection.z = 0;
 
-        // deltaTime applies twice to the vertical part, once when computing moveY and again here.
         controller.Move(moveDirection * Time.deltaTime);
     }
 

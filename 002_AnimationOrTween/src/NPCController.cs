@@ -56,8 +56,8 @@ using System.Collections.Generic;
 
 		protected void Move(float goSpeed) {
 			Vector3 moveDirection = transform.forward * goSpeed;
-			// Downward speed is gravity times frame time, then scaled by frame time again in Move.
-			float yPower = Physics.gravity.y * Time.deltaTime;
+			// Falls at the speed of gravity, scaled by frame time in Move.
+			float yPower = Physics.gravity.y;
 			moveDirection.y = yPower;
 			controller.Move(moveDirection * Time.deltaTime);
 		}

@@ -165,6 +165,11 @@ public class Outro : MonoBehaviour
 
             if (!slides[currentSlide].scaleTween)
             {
+                // A pan slide undoes a scale slide's centred anchors and scale, and fits its own picture.
+                rectTransform.anchorMin = new Vector2(0f, 0.5f);
+                rectTransform.anchorMax = new Vector2(0f, 0.5f);
+                rectTransform.localScale = Vector3.one;
+                setParams();
                 currentPosition = startPosition;
             }
             else

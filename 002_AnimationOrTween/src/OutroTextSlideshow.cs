@@ -50,7 +50,7 @@ public class OutroTextSlideshow : MonoBehaviour {
         {
             if (Input.GetKey(KeyCode.Escape))
             {
-                GameHelper.Instance.SceneLoad("MainMenu");
+                GameHelper.Instance.SceneLoad(mainMenuSceneName);
                 return;
             }
         }
