@@ -1,5 +1,5 @@
 // Stand-in for the Boo and UnityScript runtime libraries that code converted from UnityScript
-// calls (001_part/src/destroyThisTimed.cs): only the three helpers it uses.
+// calls (game/destroyThisTimed.cs): only the three helpers it uses.
 using System;
 using System.Collections;
 
