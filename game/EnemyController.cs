@@ -27,11 +27,11 @@ public class EnemyController : NPCController {
     protected bool isBlocking;
     protected BattleAction battleAction;
     private bool isNormalMaterial = true;
-    private FS_ShadowSimple shadownSimple;
+    private FS_ShadowSimple shadowSimple;
     private CapsuleCollider bodyCollider;
 
     protected override void Start() {
-        shadownSimple = GetComponentInChildren<FS_ShadowSimple>();
+        shadowSimple = GetComponentInChildren<FS_ShadowSimple>();
 		base.Start();
 		UpdateAnimationLayers();
         StopActions(true);
@@ -280,7 +280,7 @@ public class EnemyController : NPCController {
         // The boss HUD is disabled after any enemy's death clip, not only a boss's.
         UIPrimeController.Instance.UnhookEnemyFromScore();
         UIPrimeController.Instance.DisableBossHUD();
-        if (shadownSimple != null) {
+        if (shadowSimple != null) {
             GetComponentInChildren<FS_ShadowSimple>().enabled = false;
         }
         StartCoroutine(DecayCorpse());

@@ -12,10 +12,10 @@ public class FemaleWarriorController : BossController {
         }
         audio.clip = specialSound;
         audio.Play();
-        string attack = "Special";
-        int id = AnimateByName(attack);
+        string special = "Special";
+        int id = AnimateByName(special);
         
-        while (animation.IsPlaying(animDict[attack].anims[id].name)) {
+        while (animation.IsPlaying(animDict[special].anims[id].name)) {
             yield return new WaitForEndOfFrame();
         }
         StopActions(true);

@@ -450,7 +450,7 @@ public class HeroController : MonoBehaviour
 
         if (enemies.Length <= 0) { return; }
 
-        int indexOfnearest = 0;
+        int indexOfNearest = 0;
 
         //Цикл для получения минимального расстояния
 
@@ -463,7 +463,7 @@ public class HeroController : MonoBehaviour
             if (distance < distanceToNearest)
             {
                 distanceToNearest = distance;
-                indexOfnearest = i;
+                indexOfNearest = i;
             }
         }
 
@@ -473,7 +473,7 @@ public class HeroController : MonoBehaviour
         isBlocking = false;
 
         //Спавним частичку заклинания
-        Instantiate(spellEffects[currentSpell], enemies[indexOfnearest].transform.position, Quaternion.identity);
+        Instantiate(spellEffects[currentSpell], enemies[indexOfNearest].transform.position, Quaternion.identity);
 
         currentMana -= spellCost;
         if (UIPrimeController.Instance)
@@ -482,7 +482,7 @@ public class HeroController : MonoBehaviour
         }
 
         //Функция наносит f урона ближайшему врагу
-        enemies[indexOfnearest].ApplyDamage(50f);
+        enemies[indexOfNearest].ApplyDamage(50f);
 
         //Сброс таймера
         leftTouchTimer = 0;

@@ -29,7 +29,7 @@ public class Outro : MonoBehaviour
     protected RectTransform rectTransform;
     protected Canvas canvas;
 
-    protected float tweenTime_l;
+    protected float tweenTime;
 
     protected float timeSinceLast = 1f;
 
@@ -59,7 +59,7 @@ public class Outro : MonoBehaviour
     /// </summary>
     public void setParams()
     {
-        tweenTime_l = 0f;
+        tweenTime = 0f;
         currentPosition = startPosition;
         image = GetComponent<Image>();
         image.SetNativeSize();
@@ -179,7 +179,7 @@ public class Outro : MonoBehaviour
 
             rectTransform.pivot = currentPosition;
 
-            tweenTime_l = 0f;
+            tweenTime = 0f;
             isFaded = false;
             inited = false;
 
@@ -255,26 +255,26 @@ public class Outro : MonoBehaviour
             return;
         }
 
-        // tweenTime_l runs 0..1 over spriteTweenTime seconds.
-        if (tweenTime_l < 1)
+        // tweenTime runs 0..1 over spriteTweenTime seconds.
+        if (tweenTime < 1)
         {
-            tweenTime_l += Time.deltaTime / slides[currentSlide].spriteTweenTime;
+            tweenTime += Time.deltaTime / slides[currentSlide].spriteTweenTime;
 
             if (slides[currentSlide].scaleTween)
             {
-                var currScale = Mathf.Lerp(slides[currentSlide].scaleSize.x, 0.95f, tweenTime_l);
+                var currScale = Mathf.Lerp(slides[currentSlide].scaleSize.x, 0.95f, tweenTime);
                 cachedVector.Set(currScale, currScale, 0);
                 rectTransform.localScale = cachedVector;
             }
             else
             {
-                currentPosition.Set(Mathf.Lerp(startPosition.x, finishPosition.x, tweenTime_l), 0.5f);
+                currentPosition.Set(Mathf.Lerp(startPosition.x, finishPosition.x, tweenTime), 0.5f);
                 rectTransform.pivot = currentPosition;
             }
 
             // At 90% the partner layer is told to start, this picture fades, and after 1 s the
             // next slide loads.
-            if ((!isFaded) && (tweenTime_l > 0.9f))
+            if ((!isFaded) && (tweenTime > 0.9f))
             {
                 FinishSlide();
                 Invoke("nextImage", 1f);
@@ -285,7 +285,7 @@ public class Outro : MonoBehaviour
                 Invoke("dephToBack", (slides[currentSlide].spriteFadingTime - 0.2f));
             }
 
-            if ((!isTextFaded) && (tweenTime_l > 0.85f))
+            if ((!isTextFaded) && (tweenTime > 0.85f))
             {
                 isTextFaded = true;
                 text.CrossFadeAlpha(0f, slides[currentSlide].textFadingTime, true);
