@@ -129,8 +129,8 @@ public class HeroController : MonoBehaviour
         blockEffect.gameObject.SetActive(isBlocking);
         if (UIPrimeController.Instance)
         {
-            UIPrimeController.Instance.UpdateHealth(currentHealth / (float)health);
-            UIPrimeController.Instance.UpdateMana(currentMana / (float)mana);
+            UIPrimeController.Instance.UpdateHealth(currentHealth / health);
+            UIPrimeController.Instance.UpdateMana(currentMana / mana);
         }
         // Each container sets wrap mode and speed on all of its clips; duplicate container names
         // make Add throw.
@@ -358,9 +358,7 @@ public class HeroController : MonoBehaviour
         // Z is zeroed so the hero stays on the side-scrolling plane; gravity is applied per frame.
         var moveDirection = transform.forward * goSpeed;
 
-        var moveY = Physics.gravity.y;
-
-        moveDirection.y = moveY;
+        moveDirection.y = Physics.gravity.y;
         moveDirection.z = 0;
 
         controller.Move(moveDirection * Time.deltaTime);

@@ -57,8 +57,7 @@ using System.Collections.Generic;
 		protected void Move(float goSpeed) {
 			Vector3 moveDirection = transform.forward * goSpeed;
 			// Falls at the speed of gravity, scaled by frame time in Move.
-			float yPower = Physics.gravity.y;
-			moveDirection.y = yPower;
+			moveDirection.y = Physics.gravity.y;
 			controller.Move(moveDirection * Time.deltaTime);
 		}
 

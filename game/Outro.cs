@@ -84,9 +84,7 @@ public class Outro : MonoBehaviour
         rectTransform.sizeDelta = new Vector2(w, h);
         rectTransform.pivot = startPosition;
 
-        var currWdth = w * startPosition.x * 2;
-        var wtDlta = w - currWdth;
-        scale = 1f - screenSize.x / wtDlta;
+        scale = 1f - screenSize.x / (w - w * startPosition.x * 2);
         finishPosition.Set(startPosition.x + scale, .5f);
     }
 
