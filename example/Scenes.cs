@@ -133,7 +133,7 @@ public static class Scenes
         var body = go.AddComponent<CapsuleCollider>();
         body.radius = 0.55f;
         body.height = 2f;
-        body.center = new Vector3(0f, 1f, 0f);
+        body.center = Vector3.up;
         Audio(go);
         e.weaponTriggers = Enumerable.Range(0, hands)
             .Select(i => Weapon(go, "Player", damage, sparks, hands == 1 ? 0f : i - 0.5f, 2.2f, false)).ToArray();
@@ -185,7 +185,7 @@ public static class Scenes
     static Transform Quake(string name, float force, float damage, float size)
     {
         var fx = Fx(name, 1f, "Quake");
-        Box(fx.gameObject, new Vector3(size, 2f, size), new Vector3(0f, 1f, 0f), true);
+        Box(fx.gameObject, new Vector3(size, 2f, size), Vector3.up, true);
         Add<EarthQuakeHit>(fx.gameObject, q => { q.force = force; q.damage = damage; });
         return fx;
     }
@@ -261,8 +261,8 @@ public static class Scenes
     static void Excalibur(Vector3 position)
     {
         var go = Obj("ExcaliburContainer", null, position);
-        Box(go, new Vector3(1f, 2f, 1f), new Vector3(0f, 1f, 0f), true);
-        var sword = Obj("Excalibur", go.transform, new Vector3(0f, 1f, 0f));
+        Box(go, new Vector3(1f, 2f, 1f), Vector3.up, true);
+        var sword = Obj("Excalibur", go.transform, Vector3.up);
         sword.AddComponent<Renderer>();
         var take = Obj("SwordTakeEffect");
         Audio(take, "SwordTake");
@@ -428,7 +428,7 @@ public static class Scenes
         var c = go.AddComponent<CharacterController>();
         c.radius = 0.5f;
         c.height = 2f;
-        c.center = new Vector3(0f, 1f, 0f);
+        c.center = Vector3.up;
         return c;
     }
 

@@ -282,7 +282,7 @@ public class JobTests : GameTest
         Hero.transform.position = new Vector3(29f, 0f, 0f);
         Run(3f);
         Assert.StartsWith("KnightOutline", body.materials[0].name);
-        Hero.transform.position = new Vector3(0f, 0f, 0f);
+        Hero.transform.position = Vector3.zero;
         Run(3f);
         Assert.Equal("Knight (Instance)", body.materials[0].name);
     }
