@@ -7,7 +7,7 @@ public class LastExplosion : MonoBehaviour
 
 	void Awake()
 	{
-		this.audioSource = base.GetComponent<AudioSource> ();
+		audioSource = GetComponent<AudioSource> ();
 	}
 
 	public Vector3 position

@@ -6,7 +6,7 @@ public class ParticlesAutokill : MonoBehaviour
 
 	void Start ()
 	{
-		this.ps = base.GetComponent<ParticleSystem>();	
+		ps = GetComponent<ParticleSystem>();	
 	}
 
 	void Update ()

@@ -62,7 +62,7 @@ using PigeonCoopToolkit.Effects.Trails;
 				Instantiate(hitPrefab, hit.point, Quaternion.identity);
 				hit.collider.SendMessage("ApplyDamage", damage, SendMessageOptions.DontRequireReceiver);
 
-				PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base trail = GetComponent<TrailRenderer_Base>();
+				TrailRenderer_Base trail = GetComponent<TrailRenderer_Base>();
 				if (trail) {
 					trail.Emit = false;
 				}
